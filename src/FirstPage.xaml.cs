@@ -4,8 +4,6 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZXing;
-using ZXing.Net.Mobile.Forms;
 using Newtonsoft.Json;
 
 namespace BribeNo

@@ -29,9 +29,9 @@ namespace BribeNo
 
             // An empty rights list leaves the picker without items, so no right can be chosen on
             // this page.
-            if (UserControl.myRightsList.Count > 0)
+            if (RightsListControl.myRightsList.Count > 0)
             {
-                rechtPicker.ItemsSource = UserControl.myRightsList;
+                rechtPicker.ItemsSource = RightsListControl.myRightsList;
             }
 
             // Users without classified topics get the free-text topic entry from the start.
