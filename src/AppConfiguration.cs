@@ -44,7 +44,6 @@ namespace BribeNo
         [OnDeserialized]
         internal void Store(StreamingContext context)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(ConfigFile));
             File.WriteAllText(ConfigFile, JsonConvert.SerializeObject(this));
         }
     }

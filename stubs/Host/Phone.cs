@@ -27,6 +27,11 @@ namespace Host
 
         public Phone()
         {
+            // A phone has its app data, documents and pictures folders from the start.
+            foreach (Environment.SpecialFolder folder in new[] { Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.MyPictures })
+            {
+                Environment.GetFolderPath(folder, Environment.SpecialFolderOption.Create);
+            }
             Device.PlatformServices = new PlatformServices();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IQrScanning, QrScanner>();
