@@ -44,6 +44,7 @@ namespace BribeNo
         DocTreeNode docSearchContainer;
 
         MapTreeNode mySelectedMappe;
+        string mappenSearchText = "";
 
         bool buttonIsSelected;
         MapTreeNode mySelectedButton;
@@ -460,18 +461,23 @@ namespace BribeNo
             }
 
             // Only the Hauptebene button takes this branch. It becomes enabled only after a folder
-            // has been chosen, so the tree then has a SelectedItem to clear.
+            // has been chosen.
             if (sender.Equals(hauptEbeneButton))
             {
                 // The fixed pattern is three characters long, so it passes the minimum-length
                 // check below.
                 searchText = "%%%";
-                mySelectedMappe = null;
-                mappenTreeView.SelectedItem.IsSelected = false;
             }
             else
             {
                 searchText = mappenEntry.Text;
+            }
+            // A new search leaves the folder chosen before, so paging pages this search.
+            mappenSearchText = searchText;
+            mySelectedMappe = null;
+            if (mappenTreeView.SelectedItem != null)
+            {
+                mappenTreeView.SelectedItem.IsSelected = false;
             }
 
             // With fewer than three characters nothing is queried, and the cleared tree and "Keine
@@ -828,7 +834,7 @@ namespace BribeNo
         }
         /// <summary>
         /// Sources are checked in order, and an earlier one wins even if a later one is also set.
-        /// mySelectedMappe is set by breadcrumb clicks and cleared by the Hauptebene search.
+        /// mySelectedMappe is set by breadcrumb clicks and cleared by every new search.
         /// </summary>
         void LoadFilteredMappen()
         {
@@ -844,13 +850,9 @@ namespace BribeNo
                 {
                     mappenList = MappenControl.GetMappeChildren((mappenTreeView.SelectedItem.BindingContext as MapTreeNode));
                 }
-                else if (!hauptEbeneButton.IsEnabled)
-                {
-                    mappenList = MappenControl.GetMappen("%%%");
-                }
                 else
                 {
-                    mappenList = MappenControl.GetMappen(mappenEntry.Text);
+                    mappenList = MappenControl.GetMappen(mappenSearchText);
                 }
             }
 
