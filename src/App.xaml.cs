@@ -12,8 +12,9 @@ namespace BribeNo
             InitializeComponent();
             FirstPage firstPage = new FirstPage();
             // A null or empty key always opens FirstPage, so the key and server address get
-            // entered before anything else.
-            if (string.IsNullOrEmpty(AppConfiguration.APPKEY))
+            // entered before anything else; so does a stored key that did not sign in, and
+            // FirstPage shows why.
+            if (string.IsNullOrEmpty(AppConfiguration.APPKEY) || UserControl.myUser == null)
             {
                 //open modulsettings to enter Appkey and backend url
                 this.MainPage = new NavigationPage(firstPage);
