@@ -158,7 +158,7 @@ namespace Backend
                 fullName = d.Topic + "." + d.Ext,
                 fileExt = d.Ext,
                 DisplayText = d.Topic,
-                DisplayContainer = d.Topic + (Container(d.Container) == null ? "" : " | " + Container(d.Container).text) + " | " + d.Date.ToString("dd.MM.yyyy"),
+                DisplayContainer = string.Join(" | ", new[] { d.Topic, Container(d.Container)?.text, d.Date.ToString("dd.MM.yyyy") }.Where(part => part != null)),
                 amount = found.Count.ToString()
             });
         }

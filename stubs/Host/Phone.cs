@@ -134,19 +134,27 @@ namespace Host
             IsPlatformEnabled.SetValue(app.MainPage, true);
             foreach (Picker picker in Descendants(current).OfType<Picker>())
             {
-                picker.FocusChangeRequested += (s, e) => output.AppendLine(Name(picker) + " opened: " + Items(picker));
+                picker.FocusChangeRequested -= OpenPicker;
+                picker.FocusChangeRequested += OpenPicker;
             }
             IsPlatformEnabled.SetValue(current, true);
             current.SendAppearing();
             Show();
         }
 
+        /// <summary>
+        /// A picker asked to be focused (its dialog opens): shows its items.
+        /// </summary>
+        void OpenPicker(object sender, VisualElement.FocusRequestArgs e)
+        {
+            output.AppendLine(Name((Picker)sender) + " opened: " + Items((Picker)sender));
+        }
+
         void Tap(string rest)
         {
             string[] words = rest.Split(' ');
-            int number;
+            int number = 0;
             bool numbered = words.Length > 1 && int.TryParse(words[^1], out number);
-            number = numbered ? int.Parse(words[^1]) : 0;
             Element element = Find(numbered ? string.Join(" ", words[..^1]) : rest);
             switch (element)
             {
