@@ -29,6 +29,11 @@ namespace Backend
         static bool Like(string value, string text) =>
             text?.Length >= 3 && Regex.IsMatch(value, "^" + Regex.Escape("%" + text + "%").Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
+        /// <summary>
+        /// The page of a list that searchstart and searchlimit ask for.
+        /// </summary>
+        public static IEnumerable<T> Page<T>(IEnumerable<T> items, Body b) => items.Skip(b.searchstart).Take(b.searchlimit);
+
         static DateTime Day(string yyyyMMdd) => DateTime.ParseExact(yyyyMMdd, "yyyyMMdd", CultureInfo.InvariantCulture);
 
         public UserRecord User(string emuid) => Users.FirstOrDefault(u => u.Emuid == emuid);
@@ -151,7 +156,7 @@ namespace Backend
             {
                 return new[] { new { ID = 0, amount = "0", DisplayText = "Keine Suchergebnisse" } };
             }
-            return found.Skip(b.searchstart).Take(b.searchlimit).Select(d => new
+            return Page(found, b).Select(d => new
             {
                 d.ID,
                 topic = d.Topic,

@@ -38,9 +38,9 @@ namespace Backend
             app.MapPost("/app/user/summary", (Body b) => Json(archive.Summary(b.emuid)));
             app.MapPost("/app/doctypes", (Body b) => Json(archive.RightsOf(b)));
             app.MapPost("/app/classified/get", (Body b) => Json(archive.Rights.Where(r => r.iddocright == b.iddocright).Select(r => new { Amount = r.Fields.Count, Eingabefelder = r.Fields }).FirstOrDefault()));
-            app.MapPost("/app/mappen/treeSearch", (Body b) => Json(Page(archive.TreeSearch(b.searchtext), b).Select(f => archive.FolderNode(f, true))));
+            app.MapPost("/app/mappen/treeSearch", (Body b) => Json(Archive.Page(archive.TreeSearch(b.searchtext), b).Select(f => archive.FolderNode(f, true))));
             app.MapPost("/app/mappen/searchcount", (Body b) => Text(archive.TreeSearch(b.searchtext).Count()));
-            app.MapPost("/app/mappen/children", (Body b) => Json(Page(archive.Children(b.idmappe), b)));
+            app.MapPost("/app/mappen/children", (Body b) => Json(Archive.Page(archive.Children(b.idmappe), b)));
             app.MapPost("/app/mappen/childrencount", (Body b) => Text(archive.Children(b.idmappe).Count()));
             app.MapPost("/app/container/search", (Body b) => Json(archive.FindContainers(b.searchtext)));
             app.MapPost("/app/documents/searchcount", (Body b) => Text(archive.Find(b).Count));
@@ -50,8 +50,6 @@ namespace Backend
             app.MapGet("/temp/{file}", (string file) => Results.File(Path.Combine(work, "temp", Path.GetFileName(file)), "application/octet-stream"));
             return app;
         }
-
-        static IEnumerable<T> Page<T>(IEnumerable<T> items, Body b) => items.Skip(b.searchstart).Take(b.searchlimit);
 
         static IResult Json(object value) => Results.Bytes(Encoding.Latin1.GetBytes(JsonSerializer.Serialize(value, Options)), "application/json; charset=iso-8859-1");
 
