@@ -25,9 +25,7 @@ namespace BribeNo
         /// </summary>
         public static bool ArchivDocument(List<string> paths, string topic1, string topic2, string topic3, DocTreeNode container, DocRight right, List<int> mappeIds)
         {
-            RestClient client = new RestClient(AppConfiguration.APPLINK + "/app/archiv");
             var request = new RestRequest("", Method.POST);
-            request.AddHeader("Tenant-ID", "1");
             request.AddParameter("emuid", UserControl.myUser.Emuid);
             request.AddParameter("topic1", topic1);
             request.AddParameter("topic2", topic2);
@@ -40,9 +38,7 @@ namespace BribeNo
             {
                 request.AddFile("files", path);
             }
-            IRestResponse response = client.Execute(request);
-            client.Delete(request);
-            return "1".Equals(response.Content);
+            return "1".Equals(ServerRequest.Send("/app/archiv", request).Content);
         }
     }
 }

@@ -12,9 +12,17 @@ namespace BribeNo
     {
         public static IRestResponse Post(string path, object body)
         {
-            RestClient client = new RestClient(AppConfiguration.APPLINK + path);
             var request = new RestRequest("", Method.POST);
             request.AddJsonBody(body);
+            return Send(path, request);
+        }
+
+        /// <summary>
+        /// Sends a request that carries its own body (ArchivControl's multipart upload).
+        /// </summary>
+        public static IRestResponse Send(string path, RestRequest request)
+        {
+            RestClient client = new RestClient(AppConfiguration.APPLINK + path);
             request.AddHeader("Tenant-ID", "1");
             IRestResponse response = client.Execute(request);
             client.Delete(request);
