@@ -18,12 +18,12 @@ namespace BribeNo
         public static string myDocName = "";
 
         /// <summary>
-        /// Dates are yyyyMMdd, or empty for no bound.
+        /// Dates are yyyyMMdd, or empty for no bound. No answer or an error page counts as 0.
         /// </summary>
         public static int GetCount(string text, string von, string bis)
         {
             IRestResponse response = ServerRequest.Post("/app/documents/searchcount", DocumentSearchRequest(text, von, bis));
-            return response.RawBytes == null ? 0 : int.Parse(response.Content);
+            return int.TryParse(response.Content, out int count) ? count : 0;
         }
 
         /// <summary>

@@ -503,7 +503,7 @@ namespace BribeNo
                         mappenList = MappenControl.GetMappen(searchText);
                     }
 
-                    if (mappenList.Count > 0 && mappenList[0].ID != 0)
+                    if (mappenList != null && mappenList.Count > 0 && mappenList[0].ID != 0)
                     {
                         mappenTreeView.RootNodes = TreeViewControl.ProcessMapTreeNodes(mappenList);
                         mappenTreeView.IsVisible = true;
@@ -856,7 +856,7 @@ namespace BribeNo
                 }
             }
 
-            if (mappenList.Count > 0 && mappenList[0].ID != 0)
+            if (mappenList != null && mappenList.Count > 0 && mappenList[0].ID != 0)
             {
                 mappenTreeView.RootNodes = TreeViewControl.ProcessMapTreeNodes(mappenList);
                 mappenTreeView.IsVisible = true;

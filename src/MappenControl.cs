@@ -37,13 +37,11 @@ namespace BribeNo
                     List<MapTreeNode> resultNodes = JsonConvert.DeserializeObject<List<MapTreeNode>>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
                     // An empty result list is returned as null, not as an empty list, so callers
                     // must test for null in both cases.
-                    if (resultNodes.Count > 0)
+                    if (resultNodes != null && resultNodes.Count > 0)
                     {
-                        client.Delete(request);
                         return resultNodes;
                     }
                 }
-                client.Delete(request);
             }
             return null;
         }
@@ -79,10 +77,10 @@ namespace BribeNo
             RestClient client = new RestClient(AppConfiguration.APPLINK + "/app/mappen/searchcount");
 
             IRestResponse response = client.Execute(request);
-            if (response.Content != null)
+            // A body that is not a plain integer, such as an error page or none, counts as 0.
+            if (int.TryParse(response.Content, out int count))
             {
-                // int.Parse throws if the body is not a plain integer, for example an error page.
-                return int.Parse(response.Content);
+                return count;
             }
             return 0;
 
@@ -104,13 +102,11 @@ namespace BribeNo
             if (response != null && response.RawBytes != null)
             {
                 List<MapTreeNode> resultNodes = JsonConvert.DeserializeObject<List<MapTreeNode>>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
-                if (resultNodes.Count > 0)
+                if (resultNodes != null && resultNodes.Count > 0)
                 {
-                    client.Delete(request);
                     return resultNodes;
                 }
             }
-            client.Delete(request);
             return null;
         }
 
@@ -140,9 +136,9 @@ namespace BribeNo
             RestRequest request = MappenChildrenRequest(input);
             RestClient client = new RestClient(AppConfiguration.APPLINK + "/app/mappen/childrencount");
             IRestResponse response = client.Execute(request);
-            if (response.Content != null)
+            if (int.TryParse(response.Content, out int count))
             {
-                return int.Parse(response.Content);
+                return count;
             }
             return 0;
 

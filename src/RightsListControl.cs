@@ -26,7 +26,6 @@ namespace BribeNo
                     // Overwrites the shared list; a missing body keeps the old value.
                     myRightsList = JsonConvert.DeserializeObject<List<DocRight>>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
                 }
-                client.Delete(request);
             }
             return myRightsList;
         }

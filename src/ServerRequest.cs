@@ -5,8 +5,7 @@ using Newtonsoft.Json;
 namespace BribeNo
 {
     /// <summary>
-    /// One call to the server in the shape all controls use: a JSON POST with the tenant header,
-    /// followed by the DELETE of the same request.
+    /// One call to the server in the shape all controls use: a JSON POST with the tenant header.
     /// </summary>
     class ServerRequest
     {
@@ -24,9 +23,7 @@ namespace BribeNo
         {
             RestClient client = new RestClient(AppConfiguration.APPLINK + path);
             request.AddHeader("Tenant-ID", "1");
-            IRestResponse response = client.Execute(request);
-            client.Delete(request);
-            return response;
+            return client.Execute(request);
         }
 
         /// <summary>

@@ -17,14 +17,11 @@ namespace BribeNo
             if (response != null && response.RawBytes != null)
             {
                 ClassifiedGroup results = JsonConvert.DeserializeObject<ClassifiedGroup>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
-                // On success the method returns before client.Delete is called; only the failure
-                // path reaches it.
                 if (results != null)
                 {
                     return results;
                 }
             }
-            client.Delete(request);
             return null;
         }
 

@@ -27,7 +27,6 @@ namespace BribeNo
                 // body sets it to null.
                 myWffList = JsonConvert.DeserializeObject<List<WflTreeNode>>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
             }
-            client.Delete(request);
         }
 
         public static RestRequest WorkflowSearchRequest(User user)
@@ -58,7 +57,6 @@ namespace BribeNo
             {
                 myWorkflowInfo = JsonConvert.DeserializeObject<WorkflowInfo>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
             }
-            client.Delete(request);
         }
 
         public static RestRequest WorkflowInfoRequest(WflTreeNode wflTreeNode)

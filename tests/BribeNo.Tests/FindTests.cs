@@ -102,6 +102,31 @@ namespace BribeNo.Tests
             Assert.Contains("== Lageplan Neubau ==\nimage: image ", screens[8]);
             Assert.Contains("[Projekte] (disabled)\nmappenErgebnisLabel: 1 Suchergebnisse\nmappenTreeView: \n  1.   Projekt Neubau\n", screens[10]);
             Assert.Contains("[Hauptebene] (disabled) hauptEbeneButton\nmappenErgebnisLabel: 3 Suchergebnisse\nmappenTreeView: \n  1. + Kunden\n  2. + Projekte\n  3. + Verwaltung\n", screens[11]);
+            Assert.DoesNotContain(Requests, request => request.StartsWith("DELETE"));
+        }
+
+        [Fact]
+        public void SearchesFindNothingWhereTheServerAnswersAnError()
+        {
+            Failing.UnionWith(new[] { "/app/documents/searchcount", "/app/mappen/treeSearch" });
+            string[] screens = AsMax("tap findenButton", "type dokumenteEntry Rechnung", "tap suchenDokumenteButton", "tap mappenButton", "type mappenEntry akte", "tap suchenMappenButton");
+            Assert.StartsWith("tap suchenDokumenteButton\n== Finden ==", screens[3]);
+            Assert.Contains("dokErgebnisLabel: Keine Suchergebnisse", screens[3]);
+            Assert.StartsWith("tap suchenMappenButton\n== Finden ==", screens[6]);
+            Assert.Contains("mappenErgebnisLabel: Keine Suchergebnisse", screens[6]);
+
+            Failing.Clear();
+            Failing.Add("/app/mappen/searchcount");
+            Assert.StartsWith("tap suchenMappenButton\n== Finden ==", AsMax("tap findenButton", "tap mappenButton", "type mappenEntry akte", "tap suchenMappenButton")[4]);
+
+            foreach (string failing in new[] { "/app/mappen/childrencount", "/app/mappen/children" })
+            {
+                Failing.Clear();
+                Failing.Add(failing);
+                string tapped = AsMax("tap findenButton", "tap mappenButton", "type mappenEntry projekt", "tap suchenMappenButton", "tap mappenTreeView 1")[5];
+                Assert.StartsWith("tap mappenTreeView 1\n== Finden ==", tapped);
+                Assert.Contains("mappenErgebnisLabel: Keine Suchergebnisse", tapped);
+            }
         }
     }
 }

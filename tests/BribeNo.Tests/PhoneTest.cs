@@ -15,6 +15,11 @@ namespace BribeNo.Tests
         protected readonly string Home = Directory.CreateTempSubdirectory("bribeno-test").FullName;
         protected readonly WebApplication Server;
         protected readonly string Link;
+        /// <summary>
+        /// Each request the server got, as "METHOD /path"; a path in Failing answers 500 with no body.
+        /// </summary>
+        protected readonly List<string> Requests = new List<string>();
+        protected readonly HashSet<string> Failing = new HashSet<string>();
         readonly HttpClient http = new HttpClient();
         string phoneHome;
         int phones;
@@ -22,6 +27,19 @@ namespace BribeNo.Tests
         protected PhoneTest()
         {
             Server = Backend.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--WorkDir", Path.Combine(Home, "server") });
+            Server.Use(async (context, next) =>
+            {
+                lock (Requests)
+                {
+                    Requests.Add(context.Request.Method + " " + context.Request.Path);
+                }
+                if (Failing.Contains(context.Request.Path))
+                {
+                    context.Response.StatusCode = 500;
+                    return;
+                }
+                await next();
+            });
             Server.StartAsync().Wait();
             Link = Server.Urls.First();
             AnotherPhone();
