@@ -586,6 +586,7 @@ namespace BribeNo
                 {
                     myNode = mappenTreeView.SelectedItem.BindingContext as MapTreeNode;
                     newNode = mappenTreeView.SelectedItem;
+                    mySelectedMappe = null;
                 }
                 // Enabled once any folder has been chosen, which lets the search return to the top
                 // level.
@@ -834,7 +835,8 @@ namespace BribeNo
         }
         /// <summary>
         /// Sources are checked in order, and an earlier one wins even if a later one is also set.
-        /// mySelectedMappe is set by breadcrumb clicks and cleared by every new search.
+        /// mySelectedMappe is set by breadcrumb clicks and cleared by every new search or tree
+        /// selection.
         /// </summary>
         void LoadFilteredMappen()
         {

@@ -106,6 +106,17 @@ namespace BribeNo.Tests
         }
 
         [Fact]
+        public void FolderTappedAfterABreadcrumbPagesItsOwnChildren()
+        {
+            string[] screens = AsMax("tap findenButton", "tap mappenButton", "type mappenEntry Verwaltung", "tap suchenMappenButton", "toggle mappenTreeView 1", "tap mappenTreeView 2",
+                "tap Verwaltung", "tap mappenTreeView 1", "tap weiterButton");
+            Assert.Contains("mappenErgebnisLabel: 28 Suchergebnisse\nmappenTreeView: \n  1.   Mitarbeiter 01\n", screens[8]);
+            Assert.StartsWith("tap weiterButton\n== Finden ==", screens[9]);
+            Assert.Contains("mappenTreeView: \n  1.   Mitarbeiter 26\n", screens[9]);
+            Assert.Equal(3, Nodes(screens[9]));
+        }
+
+        [Fact]
         public void SearchesFindNothingWhereTheServerAnswersAnError()
         {
             Failing.UnionWith(new[] { "/app/documents/searchcount", "/app/mappen/treeSearch" });
