@@ -126,8 +126,7 @@ namespace BribeNo
             }
 
             // Reopens the camera after each photo until the user cancels, which returns null. A
-            // thrown error shows its message and the loop keeps going, so the loop ends only on
-            // cancel.
+            // thrown error shows its message and ends the loop as well.
             while (isCamera)
             {
                 try
@@ -155,7 +154,7 @@ namespace BribeNo
                 catch (Exception ex)
                 {
                     await DisplayAlert("Error", ex.Message.ToString(), "Ok");
-                    
+                    isCamera = false;
                 }
             }
 

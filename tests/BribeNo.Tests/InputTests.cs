@@ -16,6 +16,16 @@ namespace BribeNo.Tests
         }
 
         [Fact]
+        public void CameraErrorIsShownOnceAndEndsTheScan()
+        {
+            Camera = Path.Combine(Home, "no-camera");
+            string[] screens = AsMax("tap eingangButton", "tap Foto-Scan");
+            Assert.StartsWith("tap Foto-Scan\nALERT Error: ", screens[2]);
+            Assert.Single(Regex.Matches(screens[2], "ALERT"));
+            Assert.Contains("[Archivieren] (disabled) archivierenButton", screens[2]);
+        }
+
+        [Fact]
         public void ClassifiedRightsShowTheirFieldsAndARightWithoutFieldsTheSimpleTopic()
         {
             string[] screens = AsMax("tap eingangButton", "pick rechtPicker 3", "tap thirdTopicButton", "pick thirdTopicPicker 2", "pick rechtPicker 1");

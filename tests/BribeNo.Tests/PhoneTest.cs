@@ -20,6 +20,7 @@ namespace BribeNo.Tests
         /// </summary>
         protected readonly List<string> Requests = new List<string>();
         protected readonly HashSet<string> Failing = new HashSet<string>();
+        protected string Camera = Path.Combine(AppContext.BaseDirectory, "samples");
         readonly HttpClient http = new HttpClient();
         string phoneHome;
         int phones;
@@ -72,7 +73,7 @@ namespace BribeNo.Tests
                 start.Environment.Remove(variable);
             }
             start.Environment["HOME"] = phoneHome;
-            start.Environment["BRIBENO_CAMERA_DIR"] = Path.Combine(AppContext.BaseDirectory, "samples");
+            start.Environment["BRIBENO_CAMERA_DIR"] = Camera;
             if (qrCode != null)
             {
                 File.WriteAllText(Path.Combine(Home, "qr.txt"), qrCode);
@@ -81,9 +82,14 @@ namespace BribeNo.Tests
             using Process phone = Process.Start(start);
             phone.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
             phone.StandardInput.Close();
-            string output = phone.StandardOutput.ReadToEnd();
-            Assert.True(phone.WaitForExit(60000));
-            string[] screens = output.Split("\n> ");
+            Task<string> output = phone.StandardOutput.ReadToEndAsync();
+            bool quit = phone.WaitForExit(60000);
+            if (!quit)
+            {
+                phone.Kill();
+            }
+            Assert.True(quit, "the phone did not take all the commands");
+            string[] screens = output.Result.Split("\n> ");
             Assert.Equal(commands.Length + 2, screens.Length);
             return screens;
         }
