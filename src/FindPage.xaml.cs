@@ -81,7 +81,7 @@ namespace BribeNo
             }
             ToggelButtons(sender);
         }
-        void DocTreeView_SelectedItemChanged(object sender, EventArgs e)
+        async void DocTreeView_SelectedItemChanged(object sender, EventArgs e)
         {
             if(Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -118,8 +118,9 @@ namespace BribeNo
                                 byte[] documentBytes = null;
                                 using (WebClient wc = new WebClient())
                                 {
-                                    // DownloadData blocks until the whole file has been received.
-                                    documentBytes = wc.DownloadData(filePath);
+                                    // The page stays responsive until the whole file has been
+                                    // received.
+                                    documentBytes = await wc.DownloadDataTaskAsync(filePath);
                                 }
 
                                 // Fixed temp names mean each opened document overwrites the
@@ -522,7 +523,7 @@ namespace BribeNo
         /// Any new selection starts its child listing at the first page, so paging state and the
         /// paging bar are reset first.
         /// </summary>
-        void MappenTreeView_SelectedItemChanged(object sender, EventArgs e)
+        async void MappenTreeView_SelectedItemChanged(object sender, EventArgs e)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -753,7 +754,7 @@ namespace BribeNo
                                     byte[] documentBytes = null;
                                     using (WebClient wc = new WebClient())
                                     {
-                                        documentBytes = wc.DownloadData(filePath);
+                                        documentBytes = await wc.DownloadDataTaskAsync(filePath);
                                     }
 
                                     String tempFilePath = "temp.pdf";

@@ -21,7 +21,7 @@ namespace BribeNo {
             this.notizInfosLabel.Text = WflControl.myWorkflowInfo.notiz;
         }
         
-        private void dokumentLabel_Tapped(object sender, System.EventArgs e)
+        private async void dokumentLabel_Tapped(object sender, System.EventArgs e)
         {
             this.showDokViewer.IsVisible = true;
             DocTreeNode docNode = ((DocTreeNode)(sender));
@@ -53,7 +53,7 @@ namespace BribeNo {
                     byte[] byteArray = null;
                     using (var client = new System.Net.WebClient())
                     {
-                        byteArray = client.DownloadData(testlink);
+                        byteArray = await client.DownloadDataTaskAsync(testlink);
                     }
                     // The file name is fixed, so each download overwrites the previous one of the
                     // same extension. A PDF is saved as temp.pdf and other files as "temp" plus

@@ -1,7 +1,7 @@
 // The phone's stand-in (stubs/Host): plays the platform head of a phone for the real App. It sets
 // up Xamarin.Forms' platform services and the device services, starts the App, and does what a
 // phone's renderers would do: the page shown gets IsPlatformEnabled and Appearing, the page left
-// Disappearing, alerts are shown. It prints the current page as text and takes typed commands.
+// Disappearing, alerts are shown; what an async handler awaits is finished before the next command. It prints the current page as text and takes typed commands.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using BribeNo;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -19,6 +20,7 @@ namespace Host
     {
         static readonly PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         readonly StringBuilder output = new StringBuilder();
+        readonly MainThread mainThread = new MainThread();
         readonly App app;
         Page shown;
         AlertArguments openAlert;
@@ -32,12 +34,14 @@ namespace Host
             {
                 Environment.GetFolderPath(folder, Environment.SpecialFolderOption.Create);
             }
+            SynchronizationContext.SetSynchronizationContext(mainThread);
             Device.PlatformServices = new PlatformServices();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IQrScanning, QrScanner>();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => ShowAlert(alert));
             app = new App();
             app.SendStart();
+            mainThread.Settle(() => openAlert != null);
             Show();
         }
 
@@ -92,6 +96,7 @@ namespace Host
                     case "quit": Quit = true; return "";
                     default: output.AppendLine("Commands: tap NAME [N], type NAME TEXT, pick NAME N, toggle NAME [N], date NAME dd.MM.yyyy, back, yes, no, quit"); break;
                 }
+                mainThread.Settle(() => openAlert != null);
             }
             catch (Exception ex)
             {

@@ -1,6 +1,7 @@
 // Part of the phone's stand-in (stubs/Host): the platform services that a phone's Xamarin.Forms
-// platform head gives the app, and the phone's QR scanner.
+// platform head gives the app, its main thread, and the phone's QR scanner.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -41,6 +42,28 @@ namespace Host
         {
             protected override void EnableTimer() { }
             protected override void DisableTimer() { }
+        }
+    }
+
+    /// <summary>
+    /// The phone's main thread: the rest of an async handler, once what it awaits is done, runs
+    /// here. Settle runs that work until no handler is busy any more or one waits for an answer.
+    /// </summary>
+    class MainThread : SynchronizationContext
+    {
+        readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        int busy;
+
+        public override void Post(SendOrPostCallback callback, object state) => work.Add(() => callback(state));
+        public override void OperationStarted() => Interlocked.Increment(ref busy);
+        public override void OperationCompleted() => Interlocked.Decrement(ref busy);
+
+        public void Settle(Func<bool> answerAwaited)
+        {
+            while (work.TryTake(out Action next, busy > 0 && !answerAwaited() ? Timeout.Infinite : 0))
+            {
+                next();
+            }
         }
     }
 
