@@ -165,7 +165,7 @@ namespace BribeNo
                             await DisplayAlert("Fehlermeldung!", "Kein gültiger QR-Code", "OK");
                         }
                     }
-                    catch
+                    catch (JsonException)
                     {
                         await DisplayAlert("QR", tmp, "OK");
                         Console.WriteLine("Scanned Barcode: " + tmp);

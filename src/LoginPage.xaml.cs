@@ -297,7 +297,7 @@ namespace BribeNo
                             this.password.Text = "";
                         }
                     }
-                    catch
+                    catch (Newtonsoft.Json.JsonException)
                     {
                         await DisplayAlert("QR", result, "OK");
                         System.Console.WriteLine("Scanned Barcode: " + result);
