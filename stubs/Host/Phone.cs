@@ -1,7 +1,8 @@
 // The phone's stand-in (stubs/Host): plays the platform head of a phone for the real App. It sets
 // up Xamarin.Forms' platform services and the device services, starts the App, and does what a
 // phone's renderers would do: the page shown gets IsPlatformEnabled and Appearing, the page left
-// Disappearing, alerts are shown; what an async handler awaits is finished before the next command. It prints the current page as text and takes typed commands.
+// Disappearing, alerts are shown; what an async handler awaits is finished before the next
+// command. It prints the current page as text and takes typed commands.
 using System;
 using System.Collections;
 using System.Collections.Generic;
