@@ -27,9 +27,9 @@ namespace BribeNo
             InitializeComponent();
             ResetElements();
 
-            // An empty rights list leaves the picker without items, so no right can be chosen on
-            // this page.
-            if (RightsListControl.myRightsList.Count > 0)
+            // An empty rights list, or none when the server did not answer, leaves the picker
+            // without items, so no right can be chosen on this page.
+            if (RightsListControl.myRightsList != null && RightsListControl.myRightsList.Count > 0)
             {
                 rechtPicker.ItemsSource = RightsListControl.myRightsList;
             }
@@ -402,10 +402,11 @@ namespace BribeNo
                         thirdTopicEntry.Text = "";
 
                         ClassifiedGroup myBerechtigung = TopicControl.GetNumberTopicField(mySelectedRight);
-                        // Zero fields means free text in simpleTopicEntry. Otherwise up to three
-                        // fields are shown, each labelled from Header and preset to its first row.
-                        // Every field used must have at least one row in Zeilen.
-                        if (myBerechtigung.Amount == 0)
+                        // Zero fields, or no answer from the server, means free text in
+                        // simpleTopicEntry. Otherwise up to three fields are shown, each labelled
+                        // from Header and preset to its first row. Every field used must have at
+                        // least one row in Zeilen.
+                        if (myBerechtigung == null || myBerechtigung.Amount == 0)
                         {
                             simpleTopicEntry.IsVisible = true;
                             firstTopiclayout.IsVisible = false;

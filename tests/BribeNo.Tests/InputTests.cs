@@ -41,6 +41,19 @@ namespace BribeNo.Tests
         }
 
         [Fact]
+        public void EingangOpensAndTakesAFreeTopicWhereTheServerAnswersAnError()
+        {
+            Failing.Add("/app/doctypes");
+            Assert.StartsWith("tap eingangButton\n== Eingang ==", AsMax("tap eingangButton")[1]);
+
+            Failing.Clear();
+            Failing.Add("/app/classified/get");
+            string picked = AsMax("tap eingangButton", "pick rechtPicker 2")[2];
+            Assert.StartsWith("pick rechtPicker 2\n== Eingang ==", picked);
+            Assert.Contains("simpleTopicEntry: \"\" (Topic eingeben)", picked);
+        }
+
+        [Fact]
         public void UnclassifiedUserTypesOneTopic()
         {
             string[] screens = Run(Qr("key-erika-0002"), "tap weiterButton", "tap eingangButton", "pick rechtPicker 2");
