@@ -56,7 +56,13 @@ namespace Host
 
         public override void Post(SendOrPostCallback callback, object state) => work.Add(() => callback(state));
         public override void OperationStarted() => Interlocked.Increment(ref busy);
-        public override void OperationCompleted() => Interlocked.Decrement(ref busy);
+        public override void OperationCompleted()
+        {
+            // May come from another thread after the last posted work (WebClient's download): the
+            // waiting main thread is woken to look again.
+            Interlocked.Decrement(ref busy);
+            work.Add(() => { });
+        }
 
         public void Settle(Func<bool> answerAwaited)
         {
