@@ -36,11 +36,7 @@ namespace BribeNo
             {
                 // delete ModulSettings from navigation stack
                 Application.Current.MainPage.Navigation.RemovePage(Application.Current.MainPage.Navigation.NavigationStack[0]);
-
-                Page current = Application.Current.MainPage;
             }
-            // StartPage displayed
-            int count = Application.Current.MainPage.Navigation.NavigationStack.Count;
         }
 
         protected override void OnSleep()

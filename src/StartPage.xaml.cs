@@ -16,7 +16,7 @@ namespace BribeNo
         {
             InitializeComponent();
 
-            SaveLayout();
+            WriteSummary();
 
         }
 
@@ -26,7 +26,7 @@ namespace BribeNo
 
             // Runs again whenever the page reappears, such as after returning from the search page
             // or the inbox, so the labels show the summary as it is then.
-            SaveLayout();
+            WriteSummary();
         }
 
 
@@ -40,7 +40,7 @@ namespace BribeNo
             Navigation.PushAsync(new FindPage());
         }
 
-        private void SaveLayout()
+        private void WriteSummary()
         {
             
 			// DateTime.Now is local device time, formatted day first, for example 05.03.2024.

@@ -12,7 +12,7 @@ namespace BribeNo
     /// </summary>
     class WflControl
     {
-        public static List<WflTreeNode> myWffList = new List<WflTreeNode>();
+        public static List<WflTreeNode> myWflList = new List<WflTreeNode>();
         public static  WflTreeNode mySelectedWfl = new WflTreeNode();
         public static  DocTreeNode mySelectedDok = new DocTreeNode();
         public static  WorkflowInfo myWorkflowInfo = new WorkflowInfo();
@@ -25,7 +25,7 @@ namespace BribeNo
             {
                 // Replaces the list; a null or missing body keeps the previous list. A JSON "null"
                 // body sets it to null.
-                myWffList = JsonConvert.DeserializeObject<List<WflTreeNode>>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
+                myWflList = JsonConvert.DeserializeObject<List<WflTreeNode>>(Encoding.GetEncoding("iso-8859-1").GetString(response.RawBytes, 0, response.RawBytes.Length));
             }
         }
 
