@@ -68,7 +68,7 @@ namespace BribeNo
                     {
                         this.myUserInitialen = user.Initialen;
                         // The result is kept before the name field is overwritten. Writing the
-                        // name at line 101 raises UserInitialen_TextChanged, which clears the
+                        // name below raises UserInitialen_TextChanged, which clears the
                         // password field.
                         String result = UserControl.IsUser(myUser, myPassword);
 
@@ -182,7 +182,7 @@ namespace BribeNo
                 {
                     if (user != null)
                     {
-                        // Setting the SearchBar text at line 215 raises this handler again. This
+                        // Setting the SearchBar text below raises this handler again. This
                         // check stops the second pass from looking the user up again, because the
                         // text now equals "Firstname Username".
                         if (!userInitText.Equals(user.UserFirstname + " " + user.Username))
@@ -191,7 +191,7 @@ namespace BribeNo
                             myUser = tmpUser;
 
                             // A failed lookup is replaced by an empty User, so myUser stays
-                            // non-null and the check at line 197 holds on the next keystroke.
+                            // non-null and the null check above holds on the next keystroke.
                             if (myUser == null)
                             {
                                 
