@@ -153,7 +153,7 @@ namespace BribeNo
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("Error", ex.Message.ToString(), "Ok");
+                    await DisplayAlert("Error", ex.Message, "Ok");
                     isCamera = false;
                 }
             }
@@ -169,9 +169,9 @@ namespace BribeNo
         private void hochladenButton_Clicked(object sender, EventArgs e)
         {
                 var storageService = DependencyService.Get<IOpenStorage>();
-                var test = DependencyService.Get<IExternalStoragePath>();
+                var storagePathService = DependencyService.Get<IExternalStoragePath>();
 
-                var path = test.GetExternalStoragePath();
+                storagePathService.GetExternalStoragePath();
                 storageService.OpenStorage();
         }
 
@@ -262,8 +262,8 @@ namespace BribeNo
                             // without a "Ja".
                             if (mySelectedContainer.text.Equals("") || (MappenControl.selectedInputMappe.ContainerID != mySelectedContainer.ID))
                             {
-                                Boolean eingabeBehalten = await DisplayAlert("Mappe mit Container zuweisen?", "Diese Mappe ist schon einem Container zugewiesen. Wollen Sie den entsprechenden Container nuzten?", "Ja", "Nein");
-                                if (eingabeBehalten)
+                                Boolean containerNutzen = await DisplayAlert("Mappe mit Container zuweisen?", "Diese Mappe ist schon einem Container zugewiesen. Wollen Sie den entsprechenden Container nuzten?", "Ja", "Nein");
+                                if (containerNutzen)
                                 {
                                     // Looks the container up by its text and takes the first hit,
                                     // so the folder's container text must return that container
@@ -401,12 +401,12 @@ namespace BribeNo
                         secondTopicEntry.Text = "";
                         thirdTopicEntry.Text = "";
 
-                        ClassifiedGroup myBerechtigung = TopicControl.GetNumberTopicField(mySelectedRight);
+                        ClassifiedGroup myClassifiedGroup = TopicControl.GetNumberTopicField(mySelectedRight);
                         // Zero fields, or no answer from the server, means free text in
                         // simpleTopicEntry. Otherwise up to three fields are shown, each labelled
                         // from Header and preset to its first row. Every field used must have at
                         // least one row in Zeilen.
-                        if (myBerechtigung == null || myBerechtigung.Amount == 0)
+                        if (myClassifiedGroup == null || myClassifiedGroup.Amount == 0)
                         {
                             simpleTopicEntry.IsVisible = true;
                             firstTopiclayout.IsVisible = false;
@@ -420,23 +420,23 @@ namespace BribeNo
                             secondTopiclayout.IsVisible = false;
                             thirdTopiclayout.IsVisible = false;
 
-                            firstTopicLabel.Text = myBerechtigung.Eingabefelder[0].Header;
-                            firstTopicPicker.ItemsSource = myBerechtigung.Eingabefelder[0].Zeilen;
-                            firstTopicEntry.Text = myBerechtigung.Eingabefelder[0].Zeilen[0];
+                            firstTopicLabel.Text = myClassifiedGroup.Eingabefelder[0].Header;
+                            firstTopicPicker.ItemsSource = myClassifiedGroup.Eingabefelder[0].Zeilen;
+                            firstTopicEntry.Text = myClassifiedGroup.Eingabefelder[0].Zeilen[0];
 
-                            if (myBerechtigung.Amount >= 2)
+                            if (myClassifiedGroup.Amount >= 2)
                             {
                                 secondTopiclayout.IsVisible = true;
-                                secondTopicLabel.Text = myBerechtigung.Eingabefelder[1].Header;
-                                secondTopicPicker.ItemsSource = myBerechtigung.Eingabefelder[1].Zeilen;
-                                secondTopicEntry.Text = myBerechtigung.Eingabefelder[1].Zeilen[0];
+                                secondTopicLabel.Text = myClassifiedGroup.Eingabefelder[1].Header;
+                                secondTopicPicker.ItemsSource = myClassifiedGroup.Eingabefelder[1].Zeilen;
+                                secondTopicEntry.Text = myClassifiedGroup.Eingabefelder[1].Zeilen[0];
                             }
-                            if (myBerechtigung.Amount >= 3)
+                            if (myClassifiedGroup.Amount >= 3)
                             {
                                 thirdTopiclayout.IsVisible = true;
-                                thirdTopicLabel.Text = myBerechtigung.Eingabefelder[2].Header;
-                                thirdTopicPicker.ItemsSource = myBerechtigung.Eingabefelder[2].Zeilen;
-                                thirdTopicEntry.Text = myBerechtigung.Eingabefelder[2].Zeilen[0];
+                                thirdTopicLabel.Text = myClassifiedGroup.Eingabefelder[2].Header;
+                                thirdTopicPicker.ItemsSource = myClassifiedGroup.Eingabefelder[2].Zeilen;
+                                thirdTopicEntry.Text = myClassifiedGroup.Eingabefelder[2].Zeilen[0];
                             }
                         }
                     }
