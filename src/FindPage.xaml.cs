@@ -227,7 +227,7 @@ namespace BribeNo
         /// </summary>
         void StartManageDocumentsMenuLayout()
         {
-            if (DokumentFindenControl.totalDocCount > 25)
+            if (DokumentFindenControl.totalDocCount > DokumentFindenControl.searchLimit)
             {
                 menuLayout.IsVisible = true;
                 zurueckButton.IsEnabled = false;
@@ -491,7 +491,7 @@ namespace BribeNo
                     if (totalMappen > 0)
                     {
                         MappenControl.totalMappenCount = totalMappen;
-                        if (totalMappen > 25)
+                        if (totalMappen > MappenControl.searchLimit)
                         {
                             menuLayout.IsVisible = true;
                             zurueckButton.IsEnabled = false;
@@ -536,12 +536,12 @@ namespace BribeNo
 
                 if (mappenTreeView.SelectedItem != null && !(sender is Button))
                 {
-                    mappenSuchenActivityIndicator.IsRunning = mappenTreeView.SelectedItem.IsSelected ? false : true;
+                    mappenSuchenActivityIndicator.IsRunning = !mappenTreeView.SelectedItem.IsSelected;
                 }
                 else
                 {
                     Button button = (Button)sender;
-                    mappenSuchenActivityIndicator.IsRunning = button.IsPressed ? false : true;
+                    mappenSuchenActivityIndicator.IsRunning = !button.IsPressed;
                 }
 
                 MapTreeNode myNode = new MapTreeNode();
@@ -697,7 +697,7 @@ namespace BribeNo
                         if (totalMappen > 0)
                         {
                             MappenControl.totalMappenCount = totalMappen;
-                            if (totalMappen > 25)
+                            if (totalMappen > MappenControl.searchLimit)
                             {
                                 menuLayout.IsVisible = true;
                                 zurueckButton.IsEnabled = false;
@@ -942,14 +942,14 @@ namespace BribeNo
                 weiterButton.IsEnabled = true;
                 if (dokumenteLayout.IsVisible)
                 {
-                    DokumentFindenControl.searchStart = DokumentFindenControl.searchStart - 25;
-                    zurueckButton.IsEnabled = DokumentFindenControl.searchStart - 25 >= 0;
+                    DokumentFindenControl.searchStart = DokumentFindenControl.searchStart - DokumentFindenControl.searchLimit;
+                    zurueckButton.IsEnabled = DokumentFindenControl.searchStart - DokumentFindenControl.searchLimit >= 0;
                     LoadFilteredDocuments();
                 }
                 else if (mappenLayout.IsEnabled)
                 {
-                    MappenControl.searchMappenStart = MappenControl.searchMappenStart - 25;
-                    zurueckButton.IsEnabled = MappenControl.searchMappenStart - 25 >= 0;
+                    MappenControl.searchMappenStart = MappenControl.searchMappenStart - MappenControl.searchLimit;
+                    zurueckButton.IsEnabled = MappenControl.searchMappenStart - MappenControl.searchLimit >= 0;
                     LoadFilteredMappen();
                 }
             }
@@ -965,8 +965,8 @@ namespace BribeNo
         {
             if (zurueckButton.IsPressed)
             {
-                dokumenteSuchenActivityIndicator.IsRunning = dokumenteLayout.IsVisible ? true : false;
-                mappenSuchenActivityIndicator.IsRunning = mappenLayout.IsVisible ? true : false;
+                dokumenteSuchenActivityIndicator.IsRunning = dokumenteLayout.IsVisible;
+                mappenSuchenActivityIndicator.IsRunning = mappenLayout.IsVisible;
             }
         }
         /// <summary>
@@ -980,20 +980,20 @@ namespace BribeNo
             {
                 if (dokumenteLayout.IsVisible)
                 {
-                    DokumentFindenControl.searchStart = DokumentFindenControl.searchStart + 25;
+                    DokumentFindenControl.searchStart = DokumentFindenControl.searchStart + DokumentFindenControl.searchLimit;
                     // Any start of 25 or more has a page before it.
                     zurueckButton.IsEnabled = DokumentFindenControl.searchStart > 24;
                     weiterButton.IsEnabled = !((DokumentFindenControl.searchStart >= DokumentFindenControl.totalDocCount)
-                                               || DokumentFindenControl.totalDocCount - DokumentFindenControl.searchStart <= 25);
+                                               || DokumentFindenControl.totalDocCount - DokumentFindenControl.searchStart <= DokumentFindenControl.searchLimit);
                     LoadFilteredDocuments();
 
                 }
                 else if (mappenLayout.IsVisible)
                 {
-                    MappenControl.searchMappenStart = MappenControl.searchMappenStart + 25;
+                    MappenControl.searchMappenStart = MappenControl.searchMappenStart + MappenControl.searchLimit;
                     zurueckButton.IsEnabled = MappenControl.searchMappenStart > 24;
                     weiterButton.IsEnabled = !((MappenControl.searchMappenStart >= MappenControl.totalMappenCount) ||
-                                              (MappenControl.totalMappenCount - MappenControl.searchMappenStart <= 25));
+                                              (MappenControl.totalMappenCount - MappenControl.searchMappenStart <= MappenControl.searchLimit));
                     LoadFilteredMappen();
                 }
             }
@@ -1006,8 +1006,8 @@ namespace BribeNo
         {
             if (weiterButton.IsPressed)
             {
-                dokumenteSuchenActivityIndicator.IsRunning = dokumenteLayout.IsVisible ? true : false;
-                mappenSuchenActivityIndicator.IsRunning = mappenLayout.IsVisible ? true : false;
+                dokumenteSuchenActivityIndicator.IsRunning = dokumenteLayout.IsVisible;
+                mappenSuchenActivityIndicator.IsRunning = mappenLayout.IsVisible;
             }
         }
     }
