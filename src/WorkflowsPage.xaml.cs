@@ -1,8 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace BribeNo {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class WorkflowsPage : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class WorkflowsPage : ContentPage {
         
         public WorkflowsPage()
         {
@@ -24,44 +27,44 @@ namespace BribeNo {
         private async void dokumentLabel_Tapped(object sender, System.EventArgs e)
         {
             this.showDokViewer.IsVisible = true;
-            DocTreeNode docNode = ((DocTreeNode)(sender));
+            DocTreeNode docNode = (DocTreeNode)sender;
             WflControl.mySelectedDok = docNode;
             // An ID of 0 stops the load. The node is still stored as the selected document and the
             // viewer is already visible.
-            if ((docNode.ID == 0))
+            if (docNode.ID == 0)
             {
                 return;
             }
-            string docReader = DokumentFindenControl.LoadDokument(docNode);
+            string docPath = DokumentFindenControl.LoadDokument(docNode);
             // An empty result means nothing is loaded. "NORIGHT" is the marker for missing access
             // rights and shows an alert instead.
-            if ((docReader.Length > 0))
+            if (docPath.Length > 0)
             {
-                if (docReader.Equals("NORIGHT"))
+                if (docPath.Equals("NORIGHT"))
                 {
-                    this.DisplayAlert("Kein Zugriff", ("Sie haben kein Recht, das Dokument " + (docNode.DisplayText + " zu öffnen")), "OK");
+                    this.DisplayAlert("Kein Zugriff", "Sie haben kein Recht, das Dokument " + docNode.DisplayText + " zu öffnen", "OK");
                     return;
                 }
                 // The first character of the returned path is dropped before it is appended to
                 // APPLINK. For example, "/docs/a.docx" gives APPLINK + "docs/a.docx", with
                 // extension ".docx".
-                string testlink = (AppConfiguration.APPLINK + docReader.Substring(1));
-                string extension = testlink.Substring(testlink.LastIndexOf("."));
-                DokumentFindenControl.isLoadDocPdf = testlink.EndsWith("pdf");
+                string docLink = AppConfiguration.APPLINK + docPath.Substring(1);
+                string extension = docLink.Substring(docLink.LastIndexOf("."));
+                DokumentFindenControl.isLoadDocPdf = docLink.EndsWith("pdf");
                 try
                 {
                     byte[] byteArray = null;
                     using (var client = new System.Net.WebClient())
                     {
-                        byteArray = await client.DownloadDataTaskAsync(testlink);
+                        byteArray = await client.DownloadDataTaskAsync(docLink);
                     }
                     // The file name is fixed, so each download overwrites the previous one of the
                     // same extension. A PDF is saved as temp.pdf and other files as "temp" plus
                     // their own extension.
                     string fileName = "temp.pdf";
-                    if ((DokumentFindenControl.isLoadDocPdf == false))
+                    if (DokumentFindenControl.isLoadDocPdf == false)
                     {
-                        fileName = ("temp" + extension);
+                        fileName = "temp" + extension;
                     }
                     string targetPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), fileName);
                     System.IO.File.WriteAllBytes(targetPath, byteArray);
