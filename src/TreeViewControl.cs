@@ -43,12 +43,12 @@ namespace BribeNo
                 // InputTransparent lets taps pass through the label to the tree node.
                 Label label = new Label { VerticalOptions = LayoutOptions.Center, TextColor = Color.Black, InputTransparent = true};
                 label.SetBinding(Label.TextProperty, "DisplayContainer");
-                TreeViewNode children = TreeViewControl.CreateTreeViewNode(node, label, false);
+                TreeViewNode treeViewNode = TreeViewControl.CreateTreeViewNode(node, label, false);
 
-                rootNodes.Add(children);
+                rootNodes.Add(treeViewNode);
                 // Children are assigned after the node is added; the result is the same tree
                 // either way.
-                children.Children = ProcessDocTreeNodes(node.nodes);
+                treeViewNode.Children = ProcessDocTreeNodes(node.nodes);
             }
             return rootNodes;
         }
@@ -74,10 +74,10 @@ namespace BribeNo
                     };
                     label.GestureRecognizers.Add(tap);
 
-                    TreeViewNode children = TreeViewControl.CreateTreeViewNode(node, label, false);
+                    TreeViewNode treeViewNode = TreeViewControl.CreateTreeViewNode(node, label, false);
 
-                    rootNodes.Add(children);
-                    children.Children = ProcessMapTreeNodes(node.nodes);
+                    rootNodes.Add(treeViewNode);
+                    treeViewNode.Children = ProcessMapTreeNodes(node.nodes);
             }        
             return rootNodes;
         }
