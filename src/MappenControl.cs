@@ -131,9 +131,9 @@ namespace BribeNo
         /// Sends the same body as the children request, so the count depends on the current
         /// searchMappenStart as well.
         /// </summary>
-        public static int GetChildrenCount(MapTreeNode input)
+        public static int GetChildrenCount(MapTreeNode mappe)
         {
-            RestRequest request = MappenChildrenRequest(input);
+            RestRequest request = MappenChildrenRequest(mappe);
             RestClient client = new RestClient(AppConfiguration.APPLINK + "/app/mappen/childrencount");
             IRestResponse response = client.Execute(request);
             if (int.TryParse(response.Content, out int count))
