@@ -105,16 +105,16 @@ namespace BribeNo
         {
             try
             {
-                string tmp = await DependencyService.Get<IQrScanning>().ScanAsync();
+                string scanResult = await DependencyService.Get<IQrScanning>().ScanAsync();
 
                 // A null result, for example from a cancelled scan, leaves the page unchanged
                 // without any message.
-                if (tmp != null)
+                if (scanResult != null)
                 {
 
                     try
                     {
-                        AppConfiguration myJsonAuswertung = JsonConvert.DeserializeObject<AppConfiguration>(tmp);
+                        AppConfiguration myJsonAuswertung = JsonConvert.DeserializeObject<AppConfiguration>(scanResult);
 
                         if (myJsonAuswertung != null)
                         {
@@ -167,8 +167,8 @@ namespace BribeNo
                     }
                     catch (JsonException)
                     {
-                        await DisplayAlert("QR", tmp, "OK");
-                        Console.WriteLine("Scanned Barcode: " + tmp);
+                        await DisplayAlert("QR", scanResult, "OK");
+                        Console.WriteLine("Scanned Barcode: " + scanResult);
                         return;
                     }
                 }
